@@ -151,3 +151,13 @@ internal class LevelManager{
 	/// </summary>
 	public bool[] Level = new bool[10];
 }
+
+[Serializable]
+internal class WhichLevelToPlay{
+	public int WhichLevel;
+}
+
+[Serializable]
+internal class SoundSystem{
+	public bool Sound;
+}
