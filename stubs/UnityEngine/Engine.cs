@@ -34,7 +34,7 @@ namespace UnityEngine
         /// <summary>Set once Application.Quit was called.</summary>
         public static bool Quit;
 
-        /// <summary>Destroys every object that DontDestroyOnLoad did not keep, then builds the scene.</summary>
+        /// <summary>Destroys every object that DontDestroyOnLoad did not keep, builds the scene and starts it.</summary>
         public static void LoadScene(string name)
         {
             foreach (GameObject go in objects.ToArray())
@@ -47,6 +47,7 @@ namespace UnityEngine
             Application.loadedLevelName = name;
             Console.WriteLine("Scene loaded: " + name);
             Scenes[name]();
+            Live().ToArray();
         }
 
         /// <summary>Holds the key down for the next frame.</summary>
@@ -58,18 +59,9 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
-            MonoBehaviour[] live = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToArray();
-            foreach (MonoBehaviour behaviour in live)
+            foreach (MonoBehaviour behaviour in Live().ToArray())
             {
-                if (behaviour && behaviour.enabled && !behaviour.started)
-                {
-                    behaviour.started = true;
-                    behaviour.Send("Start");
-                }
-            }
-            foreach (MonoBehaviour behaviour in live)
-            {
-                if (behaviour && behaviour.enabled)
+                if (behaviour)
                     behaviour.Send("Update");
             }
             foreach (var invoke in invokes.ToArray())
@@ -103,6 +95,21 @@ namespace UnityEngine
             }
             if (nextScene != null)
                 LoadScene(nextScene);
+        }
+
+        /// <summary>The enabled behaviours of active objects, each started before it is returned.</summary>
+        static IEnumerable<MonoBehaviour> Live()
+        {
+            foreach (MonoBehaviour behaviour in objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToArray())
+            {
+                if (behaviour && behaviour.enabled && !behaviour.started)
+                {
+                    behaviour.started = true;
+                    behaviour.Send("Start");
+                }
+                if (behaviour && behaviour.enabled)
+                    yield return behaviour;
+            }
         }
 
         internal static void Step(Routine routine)

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is static state.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class GameTests
+{
+    readonly StringWriter output = new StringWriter();
+
+    public GameTests()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        GameManager.PlayNextMatch = false;
+        Console.SetOut(output);
+    }
+
+    [Fact]
+    public void FirstRunWritesDefaultsAndEachSaveReadsBack()
+    {
+        GameManager game = GameManager.Instance;
+        Assert.Equal(new[] { true, false, false }, new[] { game.GetLevel(0), game.GetLevel(1), game.GetLevel(9) });
+        Assert.Equal(0, game.GetWhichLevel());
+        Assert.True(game.GetSound());
+
+        game.UnlockLevel(9, true);
+        game.SetWhichLevel(9);
+        game.SoundOnOrOff(false);
+        Assert.True(game.GetLevel(9));
+        Assert.False(game.GetLevel(1));
+        Assert.Equal(9, game.GetWhichLevel());
+        Assert.False(game.GetSound());
+    }
+
+    [Fact]
+    public void SaveHoldingAnotherTypeIsRefused()
+    {
+        GameManager game = GameManager.Instance;
+        using (FileStream file = File.Create(Application.persistentDataPath + "/SoundSystem.dat"))
+        {
+            new BinaryFormatter().Serialize(file, new List<int> { 1 });
+        }
+        Assert.Throws<SerializationException>(() => game.GetSound());
+    }
+
+    [Fact]
+    public void MenuStartsFromTheSaves()
+    {
+        Program.Start();
+        Assert.True(File.Exists(Application.persistentDataPath + "/LevelManager.dat"));
+        Assert.StartsWith("MainMenu: MainMenuPanel | sound on, playing | open levels 1 |", Program.Status());
+        Assert.Equal(0.8f, AudioListener.volume);
+
+        GameManager.PlayNextMatch = true;
+        Engine.LoadScene("MainMenu");
+        Assert.StartsWith("MainMenu: LevelSelectionPanel |", Program.Status());
+        Assert.Single(GameObject.FindGameObjectsWithTag("GameController"));
+    }
+
+    [Fact]
+    public void SoundButtonFlipsTheSavedSetting()
+    {
+        Program.Start();
+        Program.Command("SoundOnOff");
+        Assert.False(GameManager.Instance.GetSound());
+        Engine.LoadScene("MainMenu");
+        Assert.Contains("| sound off, paused |", Program.Status());
+        Program.Command("SoundOnOff");
+        Assert.Contains("| sound on, playing |", Program.Status());
+    }
+
+    [Fact]
+    public void LevelSelectionOpensOnlyUnlockedLevels()
+    {
+        Program.Start();
+        GameManager.Instance.UnlockLevel(2, true);
+        Program.Command("OnPlayPressed");
+        Assert.StartsWith("MainMenu: LevelSelectionPanel | sound on, playing | open levels 1 3 |", Program.Status());
+        Assert.False(Program.Menu.LevelsButton[2].transform.GetChild(0).gameObject.activeSelf);
+        Assert.True(Program.Menu.LevelsButton[1].transform.GetChild(0).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ChosenLevelLoadsOnceAfterTheAd()
+    {
+        Program.Start();
+        Program.Command("OnPlayPressed");
+        Program.Command("LevelToUpload 2");
+        Assert.False(Program.Menu.LoadingPanel.activeSelf);
+        Program.Command("LevelToUpload 1");
+        Program.Command("wait 1");
+        Assert.Matches("LoadingPanel .* Loading Level [1-9][0-9]%$", Program.Status());
+        Assert.DoesNotContain("interstitial", output.ToString());
+        Program.Command("wait 1.1");
+        Assert.Contains("Ad: interstitial shown", output.ToString());
+        Assert.StartsWith("Level 1 ", Program.Status());
+        Program.Command("wait 6");
+        Assert.Equal(2, output.ToString().Split("Scene loaded: Play").Length);
+    }
+
+    [Fact]
+    public void BackGoesBetweenThePanels()
+    {
+        Program.Start();
+        Program.Command("Escape");
+        Assert.StartsWith("MainMenu: ExitPanel |", Program.Status());
+        Program.Command("OnBackPressed ExitPanel");
+        Assert.StartsWith("MainMenu: MainMenuPanel |", Program.Status());
+        Program.Command("OnPlayPressed");
+        Program.Command("Escape");
+        Assert.StartsWith("MainMenu: MainMenuPanel |", Program.Status());
+        Assert.Contains("Ad: StartApp shown", output.ToString());
+        Program.Command("OnBackPressed Nowhere");
+        Assert.StartsWith("MainMenu: MainMenuPanel |", Program.Status());
+    }
+
+    [Fact]
+    public void ExitQuitsAndLinksOpenTheirPages()
+    {
+        Program.Start();
+        Program.Command("OnExit");
+        Assert.StartsWith("MainMenu: ExitPanel |", Program.Status());
+        foreach (string click in new[] { "RateUs", "AdClickMain", "AdClickExit", "share", "QuitGame" })
+            Program.Command(click);
+        Assert.True(Engine.Quit);
+        foreach (string printed in new[] { "Opened https://play.google.com/store/apps/details?id=com.dalmelio.metro.bus.game.free", "train.simulator.game", "transport.bus.game.free",
+            "setAction(android.content.Intent.ACTION_SEND)", "setType(text/plain)", "EXTRA_SUBJECT, I Play this", "EXTRA_TEXT, https://", "startActivity(android.content.Intent)" })
+            Assert.Contains(printed, output.ToString());
+    }
+}
