@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
@@ -132,5 +133,92 @@ public class GameTests
         foreach (string printed in new[] { "Opened https://play.google.com/store/apps/details?id=com.dalmelio.metro.bus.game.free", "train.simulator.game", "transport.bus.game.free",
             "setAction(android.content.Intent.ACTION_SEND)", "setType(text/plain)", "EXTRA_SUBJECT, I Play this", "EXTRA_TEXT, https://", "startActivity(android.content.Intent)" })
             Assert.Contains(printed, output.ToString());
+    }
+
+    static void PlayLevel(int level, params string[] commands)
+    {
+        Program.Start();
+        GameManager.Instance.UnlockLevel(level - 1, true);
+        foreach (string command in new[] { "OnPlayPressed", "LevelToUpload " + level, "wait 2.5" }.Concat(commands))
+            Program.Command(command);
+    }
+
+    [Fact]
+    public void LocatorFacesTheStartStopThenTheNextStop()
+    {
+        PlayLevel(1);
+        Assert.Contains("| locator -", Program.Status());
+        Program.Command("wait 3");
+        Assert.Contains("| locator StartStop", Program.Status());
+        Program.Command("drive");
+        Program.Command("wait 4");
+        Assert.Contains("| locator 1", Program.Status());
+    }
+
+    [Fact]
+    public void StopsTakeOnlyTheBusAndBoardInOrder()
+    {
+        PlayLevel(1, "drive");
+        BoxCollider car = new GameObject("Car").AddComponent<BoxCollider>();
+        for (int i = 0; i < 300; i++)
+            GameObject.Find("StartStop").SendMessage("OnTriggerStay", car);
+        Program.Command("wait 3.9");
+        Assert.Contains("at StartStop | door closed | aboard 0 | at stops StartStop 2, 1 2, 2 2,", Program.Status());
+        Program.Command("wait 0.1");
+        Assert.Contains("at StartStop, frozen | door open | aboard 0", Program.Status());
+        Program.Command("wait 5");
+        Assert.Contains("at StartStop | door closed | aboard 2 | at stops StartStop 0, 1 2, 2 2,", Program.Status());
+        Assert.True(GameObject.Find("1").GetComponent<BoxCollider>().enabled);
+        Program.Command("drive");
+        Program.Command("wait 4");
+        Assert.Contains("at 1, frozen | door open | aboard 0 | at stops StartStop 0, 1 4, 2 2,", Program.Status());
+        Program.Command("wait 5");
+        Assert.Contains("at 1 | door closed | aboard 2 | at stops StartStop 0, 1 2, 2 2,", Program.Status());
+        Assert.True(GameObject.Find("2").GetComponent<BoxCollider>().enabled);
+    }
+
+    [Fact]
+    public void LevelTwoGoesStraightToTheFinalStopWhichCompletesIt()
+    {
+        PlayLevel(2, "drive", "wait 7");
+        Assert.Contains("Level 2 00:0", Program.Status());
+        Assert.Contains("| at stops StartStop 0, FinalStop 0 | locator FinalStop", Program.Status());
+        Program.Command("drive");
+        Program.Command("wait 4");
+        string timer = Program.Play.TimerText.text;
+        Assert.EndsWith("at FinalStop, frozen | door open | aboard 0 | at stops StartStop 0, FinalStop 2 | locator hidden | horn | stop camera", Program.Status());
+        Program.Command("wait 3.9");
+        Assert.Equal(timer, Program.Play.TimerText.text);
+        Assert.DoesNotContain("LEVEL COMPLETE", Program.Status());
+        Program.Command("wait 0.2");
+        Assert.Contains("door closed | aboard 0 | at stops StartStop 0, FinalStop 2 | locator hidden | horn | stop camera | LEVEL COMPLETE", Program.Status());
+        Program.Command("BackToMenu true");
+        Assert.StartsWith("MainMenu: LevelSelectionPanel | sound on, playing | open levels 1 2 3 |", Program.Status());
+    }
+
+    [Fact]
+    public void BackToMenuFalseOpensTheMainMenu()
+    {
+        PlayLevel(1, "BackToMenu false");
+        Assert.StartsWith("MainMenu: MainMenuPanel |", Program.Status());
+    }
+
+    [Fact]
+    public void NewAudioSourceIsAChildThatGoesAfterItsClip()
+    {
+        GameObject car = new GameObject("Car");
+        car.transform.position = new Vector3(1f, 2f, 3f);
+        AudioSource horn = RCCCreateAudioSource.NewAudioSource(car, "Horn", 5f, 0.5f, AudioClip.Create("Horn", 22050, 1, 44100, false), true, true, true);
+        Assert.Same(car.transform, horn.transform.parent);
+        Assert.Equal(0f, Vector3.Distance(car.transform.position, horn.transform.position));
+        Assert.Equal(new object[] { 5f, 0.5f, true, 0.3f, true }, new object[] { horn.minDistance, horn.volume, horn.loop, horn.spatialBlend, horn.isPlaying });
+        Engine.Frame(0.4f);
+        Assert.True(horn);
+        Engine.Frame(0.2f);
+        Assert.False(horn);
+        AudioSource silent = RCCCreateAudioSource.NewAudioSource(car, "Silent", 1f, 1f, null, false, false, true);
+        Assert.False(silent.isPlaying);
+        Engine.Frame(0.02f);
+        Assert.False(silent);
     }
 }
