@@ -165,6 +165,7 @@ public class GameTests
         Program.Command("wait 3.9");
         Assert.Contains("at StartStop | door closed | aboard 0 | at stops StartStop 2, 1 2, 2 2,", Program.Status());
         Program.Command("wait 0.1");
+        Program.Command("drive");
         Assert.Contains("at StartStop, frozen | door open | aboard 0", Program.Status());
         Program.Command("wait 5");
         Assert.Contains("at StartStop | door closed | aboard 2 | at stops StartStop 0, 1 2, 2 2,", Program.Status());
