@@ -19,6 +19,7 @@ public class MainUI : MonoBehaviour {
     public GameObject LoadingPanel;
 
     public Button[] LevelsButton;
+    AsyncOperation ao;
     // Use this for initialization
     void Start()
     {
@@ -92,7 +93,7 @@ public class MainUI : MonoBehaviour {
 
     IEnumerator LoadPlay()
     {
-        AsyncOperation ao = Application.LoadLevelAsync("Play");
+        ao = Application.LoadLevelAsync("Play");
         ao.allowSceneActivation = false;
 
         while (!ao.isDone)
@@ -109,7 +110,7 @@ public class MainUI : MonoBehaviour {
     }
     void LoadIfAdNotShow()
     {
-        Application.LoadLevel("Play");
+        ao.allowSceneActivation = true;
     }
     IEnumerator LoadInterstial()
     {

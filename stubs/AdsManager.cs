@@ -10,9 +10,13 @@ public class AdsManager
 {
     public static readonly AdsManager Instance = new AdsManager();
     public bool isinterstitialclicked;
+    /// <summary>False as on a phone with no interstitial to show: nothing opens, so nothing is clicked.</summary>
+    public bool interstitialLoaded = true;
 
     public void ShowInterstitial()
     {
+        if (!interstitialLoaded)
+            return;
         Debug.Log("Ad: interstitial shown");
         // No ad stays open here, so it counts as closed at once and the level's loading goes on.
         isinterstitialclicked = true;

@@ -19,6 +19,7 @@ public class GameTests
         Engine.Reset();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         GameManager.PlayNextMatch = false;
+        AdsManager.Instance.interstitialLoaded = true;
         Console.SetOut(output);
     }
 
@@ -103,6 +104,15 @@ public class GameTests
         Assert.StartsWith("Level 1 ", Program.Status());
         Program.Command("wait 6");
         Assert.Equal(2, output.ToString().Split("Scene loaded: Play").Length);
+
+        // With no ad to show, the level loads once the wait for the ad runs out.
+        AdsManager.Instance.interstitialLoaded = false;
+        Program.Start();
+        Program.Command("OnPlayPressed");
+        Program.Command("LevelToUpload 1");
+        Program.Command("wait 7.5");
+        Assert.StartsWith("Level 1 ", Program.Status());
+        Assert.Equal(3, output.ToString().Split("Scene loaded: Play").Length);
     }
 
     [Fact]

@@ -93,7 +93,8 @@ namespace UnityEngine
                     LoadScene(loading.scene);
                 }
             }
-            if (nextScene != null)
+            // A load waits behind an async load that is still pending.
+            if (nextScene != null && loading == null)
                 LoadScene(nextScene);
         }
 
