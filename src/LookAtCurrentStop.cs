@@ -1,21 +1,21 @@
 using UnityEngine;
 using System.Collections;
 public class LookAtCurrentStop : MonoBehaviour {
-	bool temp = false;
+	bool hasTarget = false;
 	GameObject BusStopToLookAt ;
 	void Start () {
-		StartCoroutine("abc");
+		StartCoroutine("FindStartStop");
 	}
 
-	IEnumerator abc(){
+	IEnumerator FindStartStop(){
 		yield return new WaitForSeconds(3f);
 		BusStopToLookAt = GameObject.FindGameObjectWithTag("StartStop");
-		temp = true;
+		hasTarget = true;
 	}
 
 	void Update () {
-		// False until abc's first lookup, so LookAt never runs before a target is set.
-		if (temp) {
+		// False until FindStartStop's lookup, so LookAt never runs before a target is set.
+		if (hasTarget) {
 			transform.LookAt (BusStopToLookAt.transform);
 		}
 	}
