@@ -50,9 +50,9 @@ public class GameManager : MonoBehaviour {
 		if (!File.Exists(Application.persistentDataPath + "/WhichLevelToPlay.dat")) {
 			FileStream file = File.Create(Application.persistentDataPath + "/WhichLevelToPlay.dat");
 			BinaryFormatter bf = new BinaryFormatter();
-			WhichLevelToPlay whichlevelBS = new WhichLevelToPlay();
-			whichlevelBS.WhichLevel = 0;
-			bf.Serialize(file, whichlevelBS);
+			WhichLevelToPlay whichlevel = new WhichLevelToPlay();
+			whichlevel.WhichLevel = 0;
+			bf.Serialize(file, whichlevel);
 			file.Close ();
 		}
 		if(!File.Exists(Application.persistentDataPath + "/SoundSystem.dat")){
@@ -110,9 +110,9 @@ public class GameManager : MonoBehaviour {
 	public void SetWhichLevel(int _WhichLevel){
 		BinaryFormatter bf = new BinaryFormatter();
 		FileStream file = File.Open (Application.persistentDataPath + "/WhichLevelToPlay.dat", FileMode.Open, FileAccess.Write);
-		WhichLevelToPlay whichlevelBS = new WhichLevelToPlay ();
-		whichlevelBS.WhichLevel = _WhichLevel;
-		bf.Serialize (file, whichlevelBS);
+		WhichLevelToPlay whichlevel = new WhichLevelToPlay ();
+		whichlevel.WhichLevel = _WhichLevel;
+		bf.Serialize (file, whichlevel);
 		file.Close ();
 	}
 	
@@ -120,9 +120,9 @@ public class GameManager : MonoBehaviour {
 		BinaryFormatter bf = new BinaryFormatter();
 		bf.Binder = new SaveDataBinder();
 		FileStream file = File.OpenRead(Application.persistentDataPath + "/WhichLevelToPlay.dat");
-		WhichLevelToPlay whichlevelBS = (WhichLevelToPlay)bf.Deserialize(file);
+		WhichLevelToPlay whichlevel = (WhichLevelToPlay)bf.Deserialize(file);
 		file.Close ();
-		return whichlevelBS.WhichLevel;
+		return whichlevel.WhichLevel;
 	}
 	
 	public void SoundOnOrOff(bool _OnOrOff){
